@@ -526,9 +526,8 @@ namespace GammaData
                             break;
                         case DataTypes.Timestamp:
                             // A timestamp record is 7 bytes: 0xF5 0xEF followed by 5 bytes of
-                            // minute, hour, day, month and year. This branch needs more than 14
-                            // characters to be buffered.
-                            if (mstrData.Length > 14)
+                            // minute, hour, day, month and year, 14 characters in all.
+                            if (mstrData.Length >= 14)
                             {
                                 clsTimestamp temp = new clsTimestamp(mstrData.Substring(4, 10), mstrLastIntervalLen);
                                 mlstTimeStamp.Add(temp);

@@ -26,7 +26,7 @@ namespace ValvoRa
                 // copy is already running, and this one exits without opening a form.
                 if (processes.Length > 1)
                 {
-                    MessageBox.Show("There are no other instances running.", "VelsaVik", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+                    MessageBox.Show("There is another instance running already.", "VelsaVik", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                     return;
                 }
 

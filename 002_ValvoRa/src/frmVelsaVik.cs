@@ -508,8 +508,7 @@ namespace ValvoRa
         }
 
         objSelected = null;
-        // An entry at index 0 is not kept as the selection here, because the test is > 0.
-        if (cbVelsaVik.SelectedIndex > 0)
+        if (cbVelsaVik.SelectedIndex >= 0)
         {
           if (((clsGammaState)cbVelsaVik.SelectedItem).Delete)
           {
@@ -915,9 +914,8 @@ namespace ValvoRa
     }
 
     /// <summary>
-    /// Shows balloon tips only while the tray icon is visible. At startup the count label uses the
-    /// current list count, but the n-counters text uses mintGSCount, which is still 0 on the first
-    /// scan.
+    /// Shows balloon tips only while the tray icon is visible. At startup the texts give the current
+    /// list count.
     /// </summary>
     private void UpdateTrayIcon(bool blnStartup)
     {
@@ -937,7 +935,7 @@ namespace ValvoRa
               break;
 
             default:
-              notifyIcon1.ShowBalloonTip(mintShowToolTip, "VelsaVik", string.Format(mstrResourcenGSConnected, mintGSCount), ToolTipIcon.Info);
+              notifyIcon1.ShowBalloonTip(mintShowToolTip, "VelsaVik", string.Format(mstrResourcenGSConnected, cbVelsaVik.Items.Count), ToolTipIcon.Info);
               break;
           }
         }
@@ -1305,9 +1303,9 @@ namespace ValvoRa
     }
 
     /// <summary>
-    /// Finds the optional "Version" line and the "GAMMA" line in the list, picks the data parser
-    /// and feeds it every line after "GAMMA". Returns false only when no "GAMMA" line exists; parse
-    /// problems are shown to the user but still give true.
+    /// Finds the optional "Version" line and the "VELSAVIK Protokoll" header in the list, picks the
+    /// data parser and feeds it every line after the header. Returns false only when no header
+    /// exists; parse problems are shown to the user but still give true.
     /// </summary>
     private bool AnalyzeListBoxData()
     {
@@ -1324,7 +1322,7 @@ namespace ValvoRa
           blnVersionFound = true;
           strVersionLine = strLine;
         }
-        else if (strLine.StartsWith("GAMMA"))
+        else if (strLine.StartsWith("VELSAVIK Protokoll"))
         {
           blnGsFound = true;
         }
@@ -1358,7 +1356,7 @@ namespace ValvoRa
       }
 
       bool blnRetValue = true;
-      // Parsing starts after the "GAMMA" line, because the search loop has already moved intCnt
+      // Parsing starts after the header line, because the search loop has already moved intCnt
       // past it.
       for (int intCnt2 = intCnt; intCnt2 < listBox1.Items.Count; intCnt2++)
       {
@@ -1453,8 +1451,8 @@ namespace ValvoRa
           int intCnt = 0;
           listBox1.Items.Clear();
           sr = new StreamReader(openFileDialog1.FileName);
-          // Reads lines up to and including "GAMMA", keeping intCnt as the index of the first data
-          // line. A null ReadLine is not possible here because EndOfStream is checked before each
+          // Reads lines up to and including the header "VELSAVIK Protokoll", keeping intCnt as the
+          // index of the first data line. A null ReadLine is not possible here because EndOfStream is checked before each
           // further read.
           do
           {
@@ -1466,7 +1464,7 @@ namespace ValvoRa
               blnVersionFound = true;
               strVersionLine = strLine.Trim();
             }
-            else if (strLine.Trim().StartsWith("GAMMA"))
+            else if (strLine.Trim().StartsWith("VELSAVIK Protokoll"))
             {
               blnGsFound = true;
             }
