@@ -139,9 +139,9 @@ namespace ValvoRa.Tests
             Directory.Delete(mstrFolder, true);
         }
 
-        protected void PlugIn(string strPort, string strPnpDeviceId)
+        protected void PlugIn(string strPort, string strPnpDeviceId, int intTcpPort = 0)
         {
-            File.WriteAllText(Path.Combine(mstrPorts, strPort), strPnpDeviceId + "\n0\n");
+            File.WriteAllText(Path.Combine(mstrPorts, strPort), strPnpDeviceId + "\n" + intTcpPort + "\n");
         }
 
         internal frmVelsaVik Start()

@@ -9,8 +9,23 @@ set -e
 top=$(cd "$(dirname "$0")/.." && pwd)
 run="${TMPDIR:-/tmp}/ValvoRaRun"
 mkdir -p "$run/%SystemRoot%/system32"
-printf '#!/bin/sh\n# Stand-in for Notepad: prints the file.\nf=$(printf "%%s" "$1" | tr "\\\\\\\\" /)\necho "Notepad: $f"\ncat "$f"\n' > "$run/notepad.exe "
-printf '#!/bin/sh\n# Stand-in for Explorer: lists the folder.\necho "Explorer: $1"\nls -l "$1"\n' > "$run/explorer.exe"
+cat > "$run/notepad.exe " <<'STANDIN'
+#!/bin/sh
+# Stand-in for Notepad: prints the file. Mono's argument parsing drops the backslash of the
+# Windows path ValvoRa gives, so the separator is put back where the file is found.
+f=$1; d=${f%/*}; n=${f##*/}; i=1
+while [ ! -f "$f" ] && [ $i -lt ${#n} ]; do
+    f="$d/$(printf '%s' "$n" | cut -c1-$i)/$(printf '%s' "$n" | cut -c$((i + 1))-)"; i=$((i + 1))
+done
+echo "Notepad: $f"
+cat "$f"
+STANDIN
+cat > "$run/explorer.exe" <<'STANDIN'
+#!/bin/sh
+# Stand-in for Explorer: lists the folder.
+echo "Explorer: $1"
+ls -l "$1"
+STANDIN
 chmod +x "$run/notepad.exe " "$run/explorer.exe"
 mono=$(readlink -f "$(command -v mono)")
 [ -x "$run/ValvoRa" ] || ln -f "$mono" "$run/ValvoRa" 2>/dev/null || cp "$mono" "$run/ValvoRa"
