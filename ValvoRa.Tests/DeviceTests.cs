@@ -76,11 +76,6 @@ namespace ValvoRa.Tests
             return frm;
         }
 
-        private static ListBox.ObjectCollection List(frmVelsaVik frm)
-        {
-            return ((ListBox)DialogAnswers.Get(frm, "listBox1")).Items;
-        }
-
         private static clsGammaData Decode(frmVelsaVik frm)
         {
             Assert.True((bool)DialogAnswers.Call(frm, "AnalyzeListBoxData"));
@@ -260,22 +255,28 @@ namespace ValvoRa.Tests
             Assert.Equal(new[] { "Der VelsaVik antwortet nicht.", "Bitte den PC-Modus am VelsaVik einschalten.", "Bitte den PC-Modus am VelsaVik wieder ausschalten." }, mAnswers.Messages);
         }
 
-        [Fact]
-        public void ReportsAnUnexpectedAnswer()
+        [Theory]
+        [InlineData("Fehler 12", "Unerwartete Antwort: 'Fehler 12'")]
+        [InlineData("Standard", "Bitte den PC-Modus am VelsaVik einschalten.")]
+        public void ReportsAnUnexpectedAnswer(string strAnswer, string strMessage)
         {
             var listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
             listener.BeginAcceptTcpClient(result =>
             {
                 NetworkStream stream = listener.EndAcceptTcpClient(result).GetStream();
-                stream.ReadByte();
-                stream.Write(Encoding.ASCII.GetBytes("Fehler 12\r\n"), 0, 11);
+                byte[] bytAnswer = Encoding.ASCII.GetBytes(strAnswer + "\r\n");
+                for (int intChar = stream.ReadByte(); intChar >= 0; intChar = stream.ReadByte())
+                {
+                    if (intChar == 'v' || intChar == 'P')
+                        stream.Write(bytAnswer, 0, bytAnswer.Length);
+                }
             }, null);
             PlugIn("COM5", "FTDIBUS\\VID_0403+PID_6001+GSNJR3\\0000", ((IPEndPoint)listener.LocalEndpoint).Port);
             frmVelsaVik frm = StartWith("COM5 HW-Version: 3");
             DialogAnswers.Click(frm, "btnRead_Click");
             listener.Stop();
-            Assert.Equal(new[] { "Unerwartete Antwort: 'Fehler 12'" }, mAnswers.Messages);
+            Assert.Equal(new[] { strMessage }, mAnswers.Messages);
         }
     }
 }

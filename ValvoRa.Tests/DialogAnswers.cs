@@ -144,6 +144,11 @@ namespace ValvoRa.Tests
             File.WriteAllText(Path.Combine(mstrPorts, strPort), strPnpDeviceId + "\n" + intTcpPort + "\n");
         }
 
+        internal static ListBox.ObjectCollection List(frmVelsaVik frm)
+        {
+            return ((ListBox)DialogAnswers.Get(frm, "listBox1")).Items;
+        }
+
         internal frmVelsaVik Start()
         {
             var frm = new frmVelsaVik(false, true);

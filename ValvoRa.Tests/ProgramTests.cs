@@ -20,11 +20,6 @@ namespace ValvoRa.Tests
             return new[] { "Version 6.10 012345 23", "VELSAVIK Protokoll" }.Concat(GammaDataTests.Lines(mstrRecordsV3, 32)).ToArray();
         }
 
-        private static ListBox.ObjectCollection List(frmVelsaVik frm)
-        {
-            return ((ListBox)DialogAnswers.Get(frm, "listBox1")).Items;
-        }
-
         private static ComboBox Counters(frmVelsaVik frm)
         {
             return (ComboBox)DialogAnswers.Get(frm, "cbVelsaVik");
