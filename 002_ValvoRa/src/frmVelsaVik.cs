@@ -1452,8 +1452,8 @@ namespace ValvoRa
           listBox1.Items.Clear();
           sr = new StreamReader(openFileDialog1.FileName);
           // Reads lines up to and including the header "VELSAVIK Protokoll", keeping intCnt as the
-          // index of the first data line. A null ReadLine is not possible here because EndOfStream is checked before each
-          // further read.
+          // index of the first data line. A null ReadLine is not possible here because EndOfStream
+          // is checked before each further read.
           do
           {
             strLine = sr.ReadLine();
