@@ -13,7 +13,7 @@ namespace ValvoRa.Tests
     {
         // Two timestamps, a 10 minute interval with an overflowed pulse and a part interval of
         // 300 s, then a 1 minute interval (the memory of the version 3 counter stand-in).
-        private const string mstrRecordsV3 = "F5EF0008011226F507006400C8FA012C0050F5EE1E00F5EF0012021226F50A003C0028";
+        internal const string mstrRecordsV3 = "F5EF0008011226F507006400C8FA012C0050F5EE1E00F5EF0012021226F50A003C0028";
         private const string mstrRecordsV2 = "F5EF3009051126F50800200030FA00400018F5EE0C00F5EF0010061126F509FA001600100012";
         private readonly CultureInfo mCulture = Thread.CurrentThread.CurrentCulture;
         private readonly string mstrFolder = Path.Combine(Path.GetTempPath(), "GammaDataTests" + Guid.NewGuid().ToString("N"));

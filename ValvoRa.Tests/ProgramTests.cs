@@ -13,11 +13,9 @@ namespace ValvoRa.Tests
 {
     public class ProgramTests : ProgramTest
     {
-        private const string mstrRecordsV3 = "F5EF0008011226F507006400C8FA012C0050F5EE1E00F5EF0012021226F50A003C0028";
-
         private static string[] Protocol()
         {
-            return new[] { "Version 6.10 012345 23", "VELSAVIK Protokoll" }.Concat(GammaDataTests.Lines(mstrRecordsV3, 32)).ToArray();
+            return new[] { "Version 6.10 012345 23", "VELSAVIK Protokoll" }.Concat(GammaDataTests.Lines(GammaDataTests.mstrRecordsV3, 32)).ToArray();
         }
 
         private static ComboBox Counters(frmVelsaVik frm)
