@@ -22,6 +22,8 @@ namespace ValvoRa.Tests
         private readonly List<Process> mlstCounters = new List<Process>();
         private readonly List<string> mlstCounterOutput = new List<string>();
         private readonly string mstrStubs;
+        private readonly string mstrCurrentDirectory = Environment.CurrentDirectory;
+        private readonly string mstrPath = Environment.GetEnvironmentVariable("PATH");
 
         public DeviceTests()
         {
@@ -33,6 +35,8 @@ namespace ValvoRa.Tests
 
         public override void Dispose()
         {
+            Environment.CurrentDirectory = mstrCurrentDirectory;
+            Environment.SetEnvironmentVariable("PATH", mstrPath);
             base.Dispose();
             foreach (Process prc in mlstCounters)
             {
@@ -168,26 +172,16 @@ namespace ValvoRa.Tests
         [Fact]
         public void ReadsACounterPluggedInWithAutoRead()
         {
-            string strCurrentDirectory = Environment.CurrentDirectory;
-            string strPath = Environment.GetEnvironmentVariable("PATH");
             string strShellLog = ShellStandIns();
             Settings.Default.Autoread = true;
-            try
+            Start();
+            PlugInCounter("COM3", "3", "6.10", Path.Combine(mstrStubs, "memory3.hex"));
+            // The message loop of Application.Run raises Idle when it has nothing to do.
+            for (int intCnt = 0; intCnt < 300 && !File.Exists(strShellLog); intCnt++)
             {
-                Start();
-                PlugInCounter("COM3", "3", "6.10", Path.Combine(mstrStubs, "memory3.hex"));
-                // The message loop of Application.Run raises Idle when it has nothing to do.
-                for (int intCnt = 0; intCnt < 300 && !File.Exists(strShellLog); intCnt++)
-                {
-                    Application.DoEvents();
-                    Application.RaiseIdle(EventArgs.Empty);
-                    Thread.Sleep(100);
-                }
-            }
-            finally
-            {
-                Environment.CurrentDirectory = strCurrentDirectory;
-                Environment.SetEnvironmentVariable("PATH", strPath);
+                Application.DoEvents();
+                Application.RaiseIdle(EventArgs.Empty);
+                Thread.Sleep(100);
             }
             string strFile = Directory.GetFiles(mstrOut, "VelsaVik*.txt").Single();
             Assert.Equal(new[] { ".csv", ".dat", ".txt" }, Directory.GetFiles(mstrOut).Select(Path.GetExtension).OrderBy(str => str));
@@ -199,26 +193,17 @@ namespace ValvoRa.Tests
         [Fact]
         public void OpensTheOutputFolderInExplorer()
         {
-            string strCurrentDirectory = Environment.CurrentDirectory;
-            string strPath = Environment.GetEnvironmentVariable("PATH");
             string strShellLog = ShellStandIns();
-            try
-            {
-                DialogAnswers.Call(Start(), "lnkOpenFolder_LinkClicked", null, null);
-                for (int intCnt = 0; intCnt < 100 && !File.Exists(strShellLog); intCnt++)
-                    Thread.Sleep(100);
-            }
-            finally
-            {
-                Environment.CurrentDirectory = strCurrentDirectory;
-                Environment.SetEnvironmentVariable("PATH", strPath);
-            }
+            DialogAnswers.Call(Start(), "lnkOpenFolder_LinkClicked", null, null);
+            for (int intCnt = 0; intCnt < 100 && !File.Exists(strShellLog); intCnt++)
+                Thread.Sleep(100);
             Assert.Equal(mstrOut, File.ReadAllText(strShellLog).Trim());
         }
 
         /// <summary>
         /// Notepad and Explorer, which write what they are given to a file, first on PATH; the
-        /// working folder holds %SystemRoot%/system32, as the start script's run folder does.
+        /// working folder holds %SystemRoot%/system32, as the start script's run folder does. Dispose
+        /// puts both back.
         /// </summary>
         private string ShellStandIns()
         {
