@@ -223,20 +223,20 @@ namespace ValvoRa.Tests
         [Fact]
         public void ReportsACounterThatDoesNotAnswer()
         {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            PlugIn("COM5", "FTDIBUS\\VID_0403+PID_6001+GSNJR3\\0000", ((IPEndPoint)listener.LocalEndpoint).Port);
-            PlugIn("COM6", "FTDIBUS\\VID_0403+PID_6001+GSNJR2\\0000", ((IPEndPoint)listener.LocalEndpoint).Port);
+            // Port files written by hand: ports with nothing attached.
+            PlugIn("COM5", "FTDIBUS\\VID_0403+PID_6001+GSNJR3\\0000");
+            PlugIn("COM6", "FTDIBUS\\VID_0403+PID_6001+GSNJR2\\0000");
             frmVelsaVik frm = StartWith("COM5 HW-Version: 3");
             DialogAnswers.Click(frm, "btnRead_Click");
             Assert.Equal(new[] { "Der VelsaVik antwortet nicht." }, mAnswers.Messages);
+            Assert.True(((Button)DialogAnswers.Get(frm, "btnRead")).Enabled);
+            Assert.True(((Button)DialogAnswers.Get(frm, "btnClose")).Enabled);
 
             // A version 2 counter is switched into PC mode by hand, and left again at the end.
             var cb = (ComboBox)DialogAnswers.Get(frm, "cbVelsaVik");
             cb.SelectedIndex = cb.FindStringExact("COM6 HW-Version: 2");
             DialogAnswers.Click(frm, "btnRead_Click");
             DialogAnswers.Click(frm, "btnClose_Click");
-            listener.Stop();
             Assert.Equal(new[] { "Der VelsaVik antwortet nicht.", "Bitte den PC-Modus am VelsaVik einschalten.", "Bitte den PC-Modus am VelsaVik wieder ausschalten." }, mAnswers.Messages);
         }
 

@@ -141,7 +141,7 @@ namespace ValvoRa.Tests
 
         protected void PlugIn(string strPort, string strPnpDeviceId, int intTcpPort = 0)
         {
-            File.WriteAllText(Path.Combine(mstrPorts, strPort), strPnpDeviceId + "\n" + intTcpPort + "\n");
+            File.WriteAllText(Path.Combine(mstrPorts, strPort), strPnpDeviceId + "\n" + (intTcpPort == 0 ? "" : intTcpPort + "\n"));
         }
 
         internal static ListBox.ObjectCollection List(frmVelsaVik frm)

@@ -30,16 +30,15 @@ namespace ValvoRa.Tests
             frmVelsaVik frmStarted = null;
             string strRead = null;
             bool blnTray = false;
+            NotifyIcon icon = null;
             mAnswers.OnTick = () =>
             {
                 frmStarted = Application.OpenForms.OfType<frmVelsaVik>().FirstOrDefault();
                 if (frmStarted != null && strRead == null)
                 {
                     strRead = ((Button)DialogAnswers.Get(frmStarted, "btnRead")).Text;
-                    var icon = (NotifyIcon)DialogAnswers.Get(frmStarted, "notifyIcon1");
+                    icon = (NotifyIcon)DialogAnswers.Get(frmStarted, "notifyIcon1");
                     blnTray = !frmStarted.Visible && icon.Visible;
-                    // Mono fails to remove a tray icon with a balloon once its X connection has closed.
-                    icon.Visible = false;
                     DialogAnswers.Click(frmStarted, "exitToolStripMenuItem_Click");
                 }
             };
@@ -55,6 +54,7 @@ namespace ValvoRa.Tests
             Assert.Equal("Einlesen", strRead);
             Assert.True(blnTray);
             Assert.True(frmStarted.IsDisposed);
+            Assert.False(icon.Visible);
         }
 
         [Fact]

@@ -2,7 +2,9 @@
 // not Windows: Mono's SerialPort never raises DataReceived and cannot open a pseudo-terminal. Open
 // reads the port file of PortName in the ports folder of the WMI stand-in (Management.cs) and
 // connects to the counter stand-in (VelsaVikDevice) at 127.0.0.1 on the TCP port of its second
-// line. Bytes that arrive are handed on one at a time as DataReceived, as from a serial line.
+// line. Bytes that arrive are handed on one at a time as DataReceived, as from a serial line. A port
+// file without a TCP port is a port with nothing attached: it opens, writes go nowhere and nothing
+// arrives.
 using System.ComponentModel;
 using System.Management;
 using System.Net;
@@ -31,6 +33,7 @@ namespace System.IO.Ports
 
     public class SerialPort : Component
     {
+        private bool mblnOpen;
         private TcpClient mClient;
         private NetworkStream mStream;
         private StringBuilder msbReceived = new StringBuilder();
@@ -59,7 +62,7 @@ namespace System.IO.Ports
 
         public bool IsOpen
         {
-            get { return mClient != null; }
+            get { return mblnOpen; }
         }
 
         public void Open()
@@ -69,17 +72,23 @@ namespace System.IO.Ports
             {
                 throw new IOException(string.Format("The port '{0}' does not exist.", PortName));
             }
-            var client = new TcpClient();
-            client.Connect(IPAddress.Loopback, int.Parse(File.ReadAllLines(strPortFile)[1]));
-            mClient = client;
-            mStream = client.GetStream();
-            var thread = new Thread(ReadLoop);
-            thread.IsBackground = true;
-            thread.Start(mStream);
+            string[] astrLines = File.ReadAllLines(strPortFile);
+            if (astrLines.Length > 1 && astrLines[1].Trim().Length > 0)
+            {
+                var client = new TcpClient();
+                client.Connect(IPAddress.Loopback, int.Parse(astrLines[1]));
+                mClient = client;
+                mStream = client.GetStream();
+                var thread = new Thread(ReadLoop);
+                thread.IsBackground = true;
+                thread.Start(mStream);
+            }
+            mblnOpen = true;
         }
 
         public void Close()
         {
+            mblnOpen = false;
             if (mClient != null)
             {
                 mClient.Close();
@@ -96,11 +105,14 @@ namespace System.IO.Ports
 
         public void Write(byte[] bytData, int intOffset, int intCount)
         {
-            if (mStream == null)
+            if (!mblnOpen)
             {
                 throw new InvalidOperationException("The port is closed.");
             }
-            mStream.Write(bytData, intOffset, intCount);
+            if (mStream != null)
+            {
+                mStream.Write(bytData, intOffset, intCount);
+            }
         }
 
         public string ReadExisting()

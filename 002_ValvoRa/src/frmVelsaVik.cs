@@ -2127,6 +2127,7 @@ namespace ValvoRa
           {
             mWatcher.Stop();
           }
+          notifyIcon1.Visible = false;
           if (mblnVer2Msg)
           {
             MessageBox.Show(mstrResourceMsgExitPcMode, mstrResourceAdvice, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
