@@ -107,6 +107,14 @@ namespace ValvoRa.Tests
             Assert.IsType<clsGammaDataV2>(objGamma);
             Assert.True(objGamma.ReadingDone);
             Assert.Equal(new DateTime(2026, 11, 5, 9, 30, 0), objGamma.StartTime);
+
+            // A counter that sends its protocol lines all at once.
+            string[] astrProtocol = new[] { "Version 6.10 012345 23", "VELSAVIK Protokoll" }.Concat(GammaDataTests.Lines(GammaDataTests.mstrRecordsV3, 32)).ToArray();
+            PlugInListener("COM5", intChar => intChar == 'v' ? astrProtocol[0] : intChar == 'b' ? string.Join("\r\n", astrProtocol.Skip(1)) : null);
+            DialogAnswers.Click(frm, "btnSearchGS_Click");
+            ((ComboBox)DialogAnswers.Get(frm, "cbVelsaVik")).SelectedIndex = ((ComboBox)DialogAnswers.Get(frm, "cbVelsaVik")).FindStringExact("COM5 HW-Version: 3");
+            DialogAnswers.Click(frm, "btnRead_Click");
+            Assert.Equal(astrProtocol, List(frm).Cast<string>());
             Assert.Empty(mAnswers.Messages);
         }
 
@@ -174,7 +182,7 @@ namespace ValvoRa.Tests
         {
             string strShellLog = ShellStandIns();
             Settings.Default.Autoread = true;
-            Start();
+            frmVelsaVik frm = Start();
             PlugInCounter("COM3", "3", "6.10", Path.Combine(mstrStubs, "memory3.hex"));
             // The message loop of Application.Run raises Idle when it has nothing to do.
             for (int intCnt = 0; intCnt < 300 && !File.Exists(strShellLog); intCnt++)
@@ -188,6 +196,32 @@ namespace ValvoRa.Tests
             // Mono hands the Windows path on without its backslash.
             Assert.EndsWith(Path.GetFileName(strFile), File.ReadAllText(strShellLog));
             Assert.Equal("Version 6.10 012345 23", File.ReadLines(Path.ChangeExtension(strFile, ".dat")).First());
+
+            // A protocol without its header, and a header that breaks the read, save nothing.
+            PlugInListener("COM5", intChar => intChar == 'v' ? "Version 6.10 012345 23" : intChar == 'b' ? string.Join("\r\n", GammaDataTests.Lines(GammaDataTests.mstrRecordsV3, 32)) : null);
+            WaitForTheScan(frm, 2);
+            Assert.Equal(new[] { "Die Datei enthält kein VelsaVik-Protokoll.", "Die Daten konnten nicht fehlerfrei ausgewertet werden." }, mAnswers.Messages);
+            mAnswers.Messages.Clear();
+            PlugInListener("COM6", intChar => intChar == 'v' ? "Version 6.10 012345 ZZ" : null);
+            WaitForTheScan(frm, 3);
+            Assert.Equal(2, mAnswers.Messages.Count);
+            Assert.StartsWith("Es ist ein Fehler aufgetreten.", mAnswers.Messages[0]);
+            Assert.Equal("Die Daten konnten nicht fehlerfrei ausgewertet werden.", mAnswers.Messages[1]);
+            Assert.Equal(3, Directory.GetFiles(mstrOut).Length);
+        }
+
+        /// <summary>
+        /// Raises Idle, as the message loop of Application.Run does, until a scan after a plug-in
+        /// has ended with intCount counters.
+        /// </summary>
+        private static void WaitForTheScan(frmVelsaVik frm, int intCount)
+        {
+            for (int intCnt = 0; intCnt < 300 && (int)DialogAnswers.Get(frm, "mintGSCount") != intCount; intCnt++)
+            {
+                Application.DoEvents();
+                Application.RaiseIdle(EventArgs.Empty);
+                Thread.Sleep(100);
+            }
         }
 
         [Fact]
@@ -245,23 +279,34 @@ namespace ValvoRa.Tests
         [InlineData("Standard", "Bitte den PC-Modus am VelsaVik einschalten.")]
         public void ReportsAnUnexpectedAnswer(string strAnswer, string strMessage)
         {
+            PlugInListener("COM5", intChar => intChar == 'v' || intChar == 'P' ? strAnswer : null);
+            frmVelsaVik frm = StartWith("COM5 HW-Version: 3");
+            DialogAnswers.Click(frm, "btnRead_Click");
+            Assert.Equal(new[] { strMessage }, mAnswers.Messages);
+        }
+
+        /// <summary>
+        /// A version 3 counter of the test's own on strPort: it writes the answer that fncAnswer gives
+        /// to a character at once, with CR LF.
+        /// </summary>
+        private void PlugInListener(string strPort, Func<int, string> fncAnswer)
+        {
             var listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
             listener.BeginAcceptTcpClient(result =>
             {
                 NetworkStream stream = listener.EndAcceptTcpClient(result).GetStream();
-                byte[] bytAnswer = Encoding.ASCII.GetBytes(strAnswer + "\r\n");
                 for (int intChar = stream.ReadByte(); intChar >= 0; intChar = stream.ReadByte())
                 {
-                    if (intChar == 'v' || intChar == 'P')
+                    if (fncAnswer(intChar) != null)
+                    {
+                        byte[] bytAnswer = Encoding.ASCII.GetBytes(fncAnswer(intChar) + "\r\n");
                         stream.Write(bytAnswer, 0, bytAnswer.Length);
+                    }
                 }
+                listener.Stop();
             }, null);
-            PlugIn("COM5", "FTDIBUS\\VID_0403+PID_6001+GSNJR3\\0000", ((IPEndPoint)listener.LocalEndpoint).Port);
-            frmVelsaVik frm = StartWith("COM5 HW-Version: 3");
-            DialogAnswers.Click(frm, "btnRead_Click");
-            listener.Stop();
-            Assert.Equal(new[] { strMessage }, mAnswers.Messages);
+            PlugIn(strPort, "FTDIBUS\\VID_0403+PID_6001+GSNJR3\\0000", ((IPEndPoint)listener.LocalEndpoint).Port);
         }
     }
 }

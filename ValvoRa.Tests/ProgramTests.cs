@@ -98,10 +98,13 @@ namespace ValvoRa.Tests
             DialogAnswers.Click(frm, "btnSaveAs_Click");
             Assert.StartsWith("Nr.\t", File.ReadAllLines(mAnswers.FileName)[1]);
 
+            // A repeated header is reported, and the lines after it are still read.
+            List(frm).Insert(3, "VELSAVIK Protokoll");
             mAnswers.FileName = Path.Combine(mstrOut, "protokoll.csv");
             mAnswers.FilterIndex = 2;
             DialogAnswers.Click(frm, "btnSaveAs_Click");
             Assert.Equal(7, File.ReadAllLines(mAnswers.FileName).Length);
+            Assert.DoesNotContain("Es wurden nicht alle Daten gelesen.", mAnswers.Messages);
             Assert.Equal("Die Datei " + mAnswers.FileName + " wurde gespeichert.", mAnswers.Messages.Last());
         }
 
@@ -197,6 +200,9 @@ namespace ValvoRa.Tests
                     intAssemblies = ((ListBox)DialogAnswers.Get(form, "lbAssemblies")).Items.Count;
                     form.BeginInvoke((Action)(() =>
                     {
+                        Settings.Default.AutoFolder = Path.Combine(mstrFolder, "fehlt");
+                        DialogAnswers.Call(form, "lnkSaveConfig_LinkClicked", null, null);
+                        Settings.Default.AutoFolder = mstrOut;
                         DialogAnswers.Call(form, "lnkSaveConfig_LinkClicked", null, null);
                         form.DialogResult = DialogResult.Cancel;
                     }));
@@ -206,7 +212,7 @@ namespace ValvoRa.Tests
             Assert.True(intAssemblies > 0);
             string strFile = Directory.GetFiles(mstrOut, "SystemInfo*.txt").Single();
             Assert.Contains("   GammaData, Version=", File.ReadAllText(strFile));
-            Assert.Equal("Die Datei " + strFile + " wurde gespeichert.", mAnswers.Messages.Single().Replace('\\', '/'));
+            Assert.Equal(new[] { "Die Datei konnte nicht gespeichert werden.", "Die Datei " + strFile + " wurde gespeichert." }, mAnswers.Messages.Select(str => str.Replace('\\', '/')));
         }
     }
 }

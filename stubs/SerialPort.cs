@@ -2,9 +2,9 @@
 // not Windows: Mono's SerialPort never raises DataReceived and cannot open a pseudo-terminal. Open
 // reads the port file of PortName in the ports folder of the WMI stand-in (Management.cs) and
 // connects to the counter stand-in (VelsaVikDevice) at 127.0.0.1 on the TCP port of its second
-// line. Bytes that arrive are handed on one at a time as DataReceived, as from a serial line. A port
-// file without a TCP port is a port with nothing attached: it opens, writes go nowhere and nothing
-// arrives.
+// line. Bytes are handed on as DataReceived as they arrive, several at once when they come together,
+// as from a serial line. A port file without a TCP port is a port with nothing attached: it opens,
+// writes go nowhere and nothing arrives.
 using System.ComponentModel;
 using System.Management;
 using System.Net;
@@ -147,14 +147,18 @@ namespace System.IO.Ports
         private void ReadLoop(object objStream)
         {
             var stream = (NetworkStream)objStream;
-            var bytData = new byte[1];
+            var bytData = new byte[4096];
+            int intCount;
             try
             {
-                while (stream.Read(bytData, 0, 1) == 1)
+                while ((intCount = stream.Read(bytData, 0, bytData.Length)) > 0)
                 {
                     lock (msbReceived)
                     {
-                        msbReceived.Append((char)bytData[0]);
+                        for (int intPos = 0; intPos < intCount; intPos++)
+                        {
+                            msbReceived.Append((char)bytData[intPos]);
+                        }
                     }
                     SerialDataReceivedEventHandler handler = DataReceived;
                     if (handler != null)

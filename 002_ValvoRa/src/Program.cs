@@ -69,8 +69,9 @@ namespace ValvoRa
                 Application.SetCompatibleTextRenderingDefault(false);
                 Application.Run(new frmVelsaVik(startInTray, debugMode));
             }
-            catch
+            catch (Exception ex)
             {
+                MessageBox.Show(ex.Message, "VelsaVik", MessageBoxButtons.OK, MessageBoxIcon.Error);
             }
         }
     }

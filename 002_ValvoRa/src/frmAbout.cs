@@ -13,6 +13,7 @@ namespace ValvoRa
         private string mstrWWW = "www.dosimeter-vendor.example";
         private string mstrResourceFileSaved = string.Empty;
         private string mstrResourceAdvice = string.Empty;
+        private string mstrResourceErrorMsgSave = string.Empty;
 
         /// <summary>
         /// Resource texts are loaded after InitializeComponent so they replace the designer's
@@ -56,6 +57,7 @@ namespace ValvoRa
                 this.Text = resources.GetString("frmAboutText");
                 mstrResourceFileSaved = resources.GetString("FileSaved");
                 mstrResourceAdvice = resources.GetString("Advice");
+                mstrResourceErrorMsgSave = resources.GetString("ErrorMsgSave");
             }
             catch (MissingManifestResourceException ex)
             {
@@ -81,9 +83,8 @@ namespace ValvoRa
             try
             {
                 // The file is written to the AutoFolder setting, with a time stamp in the name. At
-                // 14:05 the stamp ends in "0205", because "hh" is a 12-hour clock. A space follows
-                // the stamp before ".txt".
-                string fileName = string.Format("{0}\\SystemInfo{1:yyyyMMddhhmm }.txt", global::ValvoRa.Properties.Settings.Default.AutoFolder, DateTime.Now);
+                // 14:05 the stamp ends in "1405". A space follows the stamp before ".txt".
+                string fileName = string.Format("{0}\\SystemInfo{1:yyyyMMddHHmm }.txt", global::ValvoRa.Properties.Settings.Default.AutoFolder, DateTime.Now);
                 StreamWriter writer = new StreamWriter(fileName);
                 string separator = "--------------------------------------------------------------------------------------------------";
 
@@ -116,6 +117,7 @@ namespace ValvoRa
             }
             catch (Exception)
             {
+                MessageBox.Show(mstrResourceErrorMsgSave, mstrResourceAdvice, MessageBoxButtons.OK, MessageBoxIcon.Error);
             }
         }
 

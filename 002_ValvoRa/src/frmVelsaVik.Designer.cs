@@ -176,7 +176,7 @@ namespace ValvoRa
       // 
       // saveFileDialog1
       // 
-      this.saveFileDialog1.DefaultExt = "*.txt";
+      this.saveFileDialog1.DefaultExt = "txt";
       // 
       // btnReadFile
       // 

@@ -574,10 +574,12 @@ namespace ValvoRa
                   if (!AnalyzeListBoxData())
                   {
                     MessageBox.Show(mstrResourceErrorMsgRead1, mstrResourceAdvice, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
-                    if (!mobjGamma.ReadingDone)
+                    if (mobjGamma != null && !mobjGamma.ReadingDone)
                     {
                       MessageBox.Show(mstrResourceErrorMsgRead2, mstrResourceAdvice, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                     }
+                    // Without a protocol header nothing of this read was decoded, so nothing is saved.
+                    continue;
                   }
 
                   try
@@ -859,6 +861,7 @@ namespace ValvoRa
         {
           MessageBox.Show(string.Format("{0}\n{1}\nStack:\n{2}", mstrResourceErrorMsg, ex.Message, ex.StackTrace), mstrResourceErrorHeader, MessageBoxButtons.OK, MessageBoxIcon.Error);
         }
+        return ReturnValue.ErrorMsg;
       }
       finally
       {
@@ -872,8 +875,8 @@ namespace ValvoRa
         mblnReading = false;
         btnRead.Text = mstrResourceBtnRead;
       }
-      // Error and timeout returns come from inside the try. A caught exception falls through to
-      // here and is reported as Ok.
+      // Error and timeout returns come from inside the try; a caught exception is reported as
+      // ErrorMsg.
       return ReturnValue.Ok;
     }
 
@@ -995,7 +998,10 @@ namespace ValvoRa
         Thread.Sleep(1500);
         serialPort1.DiscardInBuffer();
         serialPort1.DiscardOutBuffer();
-        mstrLineBuffer = string.Empty;
+        lock (mqueSyncReceivedLines)
+        {
+          mstrLineBuffer = string.Empty;
+        }
 
         ClearQueue();
         // "v" asks for the version or mode line. Its first word decides the next step: "Standard"
@@ -1230,23 +1236,22 @@ namespace ValvoRa
           if (serialPort1.IsOpen)
           {
             // DataReceived runs on a worker thread and may deliver partial or several lines at
-            // once; text is collected here until a CR LF arrives. Only one line is split off per
-            // event, so any further complete lines stay in the buffer until the next event.
-            mstrLineBuffer = mstrLineBuffer + serialPort1.ReadExisting();
-            int intPos = mstrLineBuffer.IndexOf("\r\n");
-            if (intPos >= 0)
+            // once; text is collected here until a CR LF arrives, and every complete line is split
+            // off. The line buffer and the queue are both touched under the queue lock, because the
+            // UI thread clears the buffer in OpenConnection and drains the queue through
+            // ClearQueue, Dequeue and Peekqueue.
+            lock (mqueSyncReceivedLines)
             {
-              string strLine;
-              lock (mqueSyncReceivedLines)
+              mstrLineBuffer = mstrLineBuffer + serialPort1.ReadExisting();
+              int intPos = mstrLineBuffer.IndexOf("\r\n");
+              while (intPos >= 0)
               {
-                // The line buffer and the queue are both touched under the queue lock, because the
-                // UI thread clears the buffer in OpenConnection and drains the queue through
-                // ClearQueue, Dequeue and Peekqueue.
-                strLine = mstrLineBuffer.Substring(0, intPos);
+                string strLine = mstrLineBuffer.Substring(0, intPos);
                 // Removes the line plus its two terminator characters. For a buffer "AB\r\nC",
                 // intPos is 2, the queue gets "AB" and "C" stays behind.
                 mstrLineBuffer = mstrLineBuffer.Remove(0, intPos + 2);
                 mqueSyncReceivedLines.Enqueue(strLine);
+                intPos = mstrLineBuffer.IndexOf("\r\n");
               }
             }
           }
@@ -1360,9 +1365,9 @@ namespace ValvoRa
       // past it.
       for (int intCnt2 = intCnt; intCnt2 < listBox1.Items.Count; intCnt2++)
       {
-        // && stops calling ReadLine after the first failing line; the result only records whether
-        // all lines parsed.
-        blnRetValue = blnRetValue && mobjGamma.ReadLine((string) listBox1.Items[intCnt2], false);
+        // ReadLine is called for every line, also after a failing one; the result only records
+        // whether all lines parsed.
+        blnRetValue = mobjGamma.ReadLine((string) listBox1.Items[intCnt2], false) && blnRetValue;
       }
 
       if (!blnRetValue)
@@ -1541,7 +1546,7 @@ namespace ValvoRa
         }
         saveFileDialog1.InitialDirectory = Settings.Default.AutoFolder;
         saveFileDialog1.FileName = string.Format("VelsaVik {0:yyyyMMddHHmm}.dmp", DateTime.Now);
-        saveFileDialog1.DefaultExt = "*.dmp";
+        saveFileDialog1.DefaultExt = "dmp";
         saveFileDialog1.Filter = "(*.dmp)|*.dmp";
         saveFileDialog1.FilterIndex = 1;
         if (DialogResult.OK == saveFileDialog1.ShowDialog())
