@@ -109,7 +109,7 @@ namespace ValvoRa.Tests
             Assert.Equal(new DateTime(2026, 11, 5, 9, 30, 0), objGamma.StartTime);
 
             // A counter that sends its protocol lines all at once.
-            string[] astrProtocol = new[] { "Version 6.10 012345 23", "VELSAVIK Protokoll" }.Concat(GammaDataTests.Lines(GammaDataTests.mstrRecordsV3, 32)).ToArray();
+            string[] astrProtocol = ProgramTests.Protocol();
             PlugInListener("COM5", intChar => intChar == 'v' ? astrProtocol[0] : intChar == 'b' ? string.Join("\r\n", astrProtocol.Skip(1)) : null);
             DialogAnswers.Click(frm, "btnSearchGS_Click");
             ((ComboBox)DialogAnswers.Get(frm, "cbVelsaVik")).SelectedIndex = ((ComboBox)DialogAnswers.Get(frm, "cbVelsaVik")).FindStringExact("COM5 HW-Version: 3");
@@ -298,9 +298,10 @@ namespace ValvoRa.Tests
                 NetworkStream stream = listener.EndAcceptTcpClient(result).GetStream();
                 for (int intChar = stream.ReadByte(); intChar >= 0; intChar = stream.ReadByte())
                 {
-                    if (fncAnswer(intChar) != null)
+                    string strAnswer = fncAnswer(intChar);
+                    if (strAnswer != null)
                     {
-                        byte[] bytAnswer = Encoding.ASCII.GetBytes(fncAnswer(intChar) + "\r\n");
+                        byte[] bytAnswer = Encoding.ASCII.GetBytes(strAnswer + "\r\n");
                         stream.Write(bytAnswer, 0, bytAnswer.Length);
                     }
                 }

@@ -13,7 +13,7 @@ namespace ValvoRa.Tests
 {
     public class ProgramTests : ProgramTest
     {
-        private static string[] Protocol()
+        internal static string[] Protocol()
         {
             return new[] { "Version 6.10 012345 23", "VELSAVIK Protokoll" }.Concat(GammaDataTests.Lines(GammaDataTests.mstrRecordsV3, 32)).ToArray();
         }
