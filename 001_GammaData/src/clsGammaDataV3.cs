@@ -1,8 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Text;
-using System.IO.Ports;
-using System.Diagnostics;
 using System.Resources;
 using System.Reflection;
 
@@ -404,7 +401,6 @@ namespace GammaData
             mCurTimeStamp = null;
             // mstrLastIntervalLen becomes null here, not empty. A pulse before any interval record
             // then passes null on to the interval parser.
-            mstrSerial = string.Empty;
         }
 
         public override bool ReadLine(string strLine, bool blnDebug)
@@ -436,7 +432,7 @@ namespace GammaData
                 // sollte der datenblock 'am stück' von n-panel lesbar sein
                 // Wenn diese Funktion irgendetwas schlecht findet, dann wird hieruaf
                 // einfach vertraut
-                mstrData += string.Concat(strLine.Substring(0, strLine.Length - 2));
+                mstrData += strLine.Substring(0, strLine.Length - 2);
 
                 bool blnStop = false;
 
@@ -459,16 +455,16 @@ namespace GammaData
                                     // Without it, stop and wait for more data.
                                     if (mstrData.Length > 3)
                                     {
-                                        ushort xActValue = System.Convert.ToUInt16(mstrData.Substring(2, 2), 16);
-                                        if (xActValue < 0x20) // valid intervals
+                                        ushort intSubType = System.Convert.ToUInt16(mstrData.Substring(2, 2), 16);
+                                        if (intSubType < 0x20) // valid intervals
                                             menuDataTypes = DataTypes.Interval;
                                         else
-                                            if (xActValue == 0xEE) // EE: part intervall
+                                            if (intSubType == 0xEE) // EE: part intervall
                                                 menuDataTypes = DataTypes.PartIntervalLen;
-                                            else if (xActValue == 0xEF) // EF: start of record / timezone
+                                            else if (intSubType == 0xEF) // EF: start of record / timezone
                                                 menuDataTypes = DataTypes.Timestamp;
                                             else
-                                                if (xActValue >= 0xF0 && xActValue <= 0xFE) // undefined byte /timeshifts?
+                                                if (intSubType >= 0xF0 && intSubType <= 0xFE) // undefined byte /timeshifts?
                                                 {
                                                     // Two-byte 0xF5 0xF0 to 0xFE records are skipped and
                                                     // only counted.
@@ -529,9 +525,9 @@ namespace GammaData
                             // minute, hour, day, month and year, 14 characters in all.
                             if (mstrData.Length >= 14)
                             {
-                                clsTimestamp temp = new clsTimestamp(mstrData.Substring(4, 10), mstrLastIntervalLen);
-                                mlstTimeStamp.Add(temp);
-                                mCurTimeStamp = temp;
+                                clsTimestamp objTimestamp = new clsTimestamp(mstrData.Substring(4, 10), mstrLastIntervalLen);
+                                mlstTimeStamp.Add(objTimestamp);
+                                mCurTimeStamp = objTimestamp;
                                 mstrData = mstrData.Remove(0, 14);
                                 mintBytesRead += 7;
                                 menuDataTypes = DataTypes.NotSet;
@@ -612,12 +608,12 @@ namespace GammaData
             string strHeader = String.Format(GetStringResource("TextHeader"), appName, System.IO.Path.GetFileName(strFileName), mstrSerial);
             lstFile.Add(strHeader);
 
-            Int32 Cte_Index = 1; // First Index
-            double dblFlt_PulseDeltaTimeSeconds;
+            Int32 intIndex = 1; // First Index
+            double dblPulsPerMin;
             bool blnSetDateTime = false;
-            TimeSpan tsDummy1 = new TimeSpan();
+            TimeSpan tsPeriod = new TimeSpan();
 
-            System.DateTime dblNewDate;
+            System.DateTime dtRowStart;
 
             foreach (clsTimestamp xTimeStamp in mlstTimeStamp)
             {
@@ -627,53 +623,52 @@ namespace GammaData
                     lstFile[lstFile.Count - 1] += string.Format("\t{0}", GetStringResource("SetDateTime"));
                 
                 // Row times restart at each timestamp and then advance with each period within it.
-                dblNewDate = xTimeStamp.Timestamp;
+                dtRowStart = xTimeStamp.Timestamp;
                 foreach (clsIntervall xIntervall in xTimeStamp.Intervals)
                 {
-                    tsDummy1 = xIntervall.Period;
+                    tsPeriod = xIntervall.Period;
 
                     // ganze Intervallen beenden
                     for (int intPulsPos = 0; intPulsPos < xIntervall.PulseCount-1; intPulsPos ++)
                     {
-                        // Pulse / minutes gives counts per minute, despite the variable name.
-                        // Example: 600 pulses in a 10-minute interval is 60 per minute, or 1.000
-                        // cps.
-                        dblFlt_PulseDeltaTimeSeconds = xIntervall.Pulses[intPulsPos].Pulse / tsDummy1.TotalMinutes;
-                        string strDummy2 = string.Format("{0:0000}\t{1}\t{2:G}\t{3:G}\t{4:0000000000}\t{5:0.000}\t{6:0.000}\t{7}",
-                                Cte_Index++, // nummer csv_line
+                        // Pulse / minutes gives counts per minute. Example: 600 pulses in a 10-minute
+                        // interval is 60 per minute, or 1.000 cps.
+                        dblPulsPerMin = xIntervall.Pulses[intPulsPos].Pulse / tsPeriod.TotalMinutes;
+                        string strRow = string.Format("{0:0000}\t{1}\t{2:G}\t{3:G}\t{4:0000000000}\t{5:0.000}\t{6:0.000}\t{7}",
+                                intIndex++, // nummer csv_line
                                 xIntervall.UnitText,
-                                dblNewDate,
-                                dblNewDate + tsDummy1,
+                                dtRowStart,
+                                dtRowStart + tsPeriod,
                                 xIntervall.Pulses[intPulsPos].Pulse,
-                                dblFlt_PulseDeltaTimeSeconds / 60, // cps
-                                Dosisrate(dblFlt_PulseDeltaTimeSeconds), // uSv/h
+                                dblPulsPerMin / 60, // cps
+                                Dosisrate(dblPulsPerMin), // uSv/h
                                 xIntervall.Pulses[intPulsPos].Overflow  ? "*" : string.Empty);
-                        lstFile.Add(strDummy2);
-                        dblNewDate = dblNewDate + tsDummy1; // timestamp for each interval used here no vorgaenger termstamp for exporting data!      
+                        lstFile.Add(strRow);
+                        dtRowStart = dtRowStart + tsPeriod; // timestamp for each interval used here no vorgaenger termstamp for exporting data!      
 
                     } // for i per intervall operation                      
 
                     // Work on last intervalpart...
                     if (xIntervall.PulseCount > 0) // kein puls im interval vorhanden?
                     {
-                        TimeSpan dblDummy2 = xIntervall.LastPeriod;
-                        if (dblDummy2.TotalSeconds > 0)
+                        TimeSpan tsLastPeriod = xIntervall.LastPeriod;
+                        if (tsLastPeriod.TotalSeconds > 0)
                         {
-                            double flt_dblDummy3 = xIntervall.Pulses[xIntervall.PulseCount - 1].Pulse; // letzte partintervalpuls
+                            double dblLastPulse = xIntervall.Pulses[xIntervall.PulseCount - 1].Pulse; // letzte partintervalpuls
 
-                            dblFlt_PulseDeltaTimeSeconds = flt_dblDummy3 / xIntervall.LastPeriod.TotalMinutes;
-                            string strDummy2 = string.Format("{0:0000}\t{1}\t{2:G}\t{3:G}\t{4:0000000000}\t{5:0.000}\t{6:0.000}\t{7}{8}",
-                                    Cte_Index++, // nummer csv_line
+                            dblPulsPerMin = dblLastPulse / xIntervall.LastPeriod.TotalMinutes;
+                            string strRow = string.Format("{0:0000}\t{1}\t{2:G}\t{3:G}\t{4:0000000000}\t{5:0.000}\t{6:0.000}\t{7}{8}",
+                                    intIndex++, // nummer csv_line
                                     xIntervall.UnitText,
-                                    dblNewDate,
-                                    dblNewDate + xIntervall.LastPeriod,
+                                    dtRowStart,
+                                    dtRowStart + xIntervall.LastPeriod,
                                     xIntervall.Pulses[xIntervall.PulseCount - 1].Pulse,
-                                    dblFlt_PulseDeltaTimeSeconds / 60, // cps
-                                    Dosisrate(dblFlt_PulseDeltaTimeSeconds), // uSv/h
+                                    dblPulsPerMin / 60, // cps
+                                    Dosisrate(dblPulsPerMin), // uSv/h
                                     xIntervall.Pulses[xIntervall.PulseCount - 1].Overflow  ? "*" : string.Empty,
                                     xIntervall.Period != xIntervall.LastPeriod ? "+" : string.Empty);
-                            lstFile.Add(strDummy2);
-                            dblNewDate += xIntervall.LastPeriod;
+                            lstFile.Add(strRow);
+                            dtRowStart += xIntervall.LastPeriod;
                         } // if TotalSeconds > 0                        
                     } // if Conuntpulsw in intervall > 0 (ohne if consitruct zum testen des exports manchmal programmabbruch)            
                 } // foreach Interval            
@@ -702,12 +697,12 @@ namespace GammaData
             // instead of the unit text.
             lstFile.Add(GetStringResource("TextHeaderCsv"));
             
-            Int32 Cte_Index = 1; // First Index
-            double flt_TempPulsCteDeltaTimeSeconds;
+            Int32 intIndex = 1; // First Index
+            double dblPulsPerMin;
             bool blnSetDateTime = false;
-            TimeSpan tsDummy1 = new TimeSpan();
+            TimeSpan tsPeriod = new TimeSpan();
 
-            System.DateTime dblNewDate;
+            System.DateTime dtRowStart;
 
             foreach (clsTimestamp xTimeStamp in mlstTimeStamp)
             {
@@ -715,53 +710,53 @@ namespace GammaData
                 if (blnSetDateTime)
                     lstFile[lstFile.Count - 1] += string.Format(";{0}", GetStringResource("SetDateTime"));
                 
-                dblNewDate = xTimeStamp.Timestamp;
+                dtRowStart = xTimeStamp.Timestamp;
                 foreach (clsIntervall xIntervall in xTimeStamp.Intervals)
                 {
-                    tsDummy1 = xIntervall.Period;
+                    tsPeriod = xIntervall.Period;
 
                     // ganze Intervallen beenden
                     for (int i = 0; i < xIntervall.PulseCount - 1; i++)
                     {
                         // Counts per minute. Dividing by 60 in the row gives cps.
-                        flt_TempPulsCteDeltaTimeSeconds = xIntervall.Pulses[i].Pulse / tsDummy1.TotalMinutes;
-                        string strDummy2 = string.Format("{0:0000};{1};{2:G};{3:G};{4:0000000000};{5:0.000};{6:0.000};{7};",
-                                Cte_Index++, // nummer csv_line
+                        dblPulsPerMin = xIntervall.Pulses[i].Pulse / tsPeriod.TotalMinutes;
+                        string strRow = string.Format("{0:0000};{1};{2:G};{3:G};{4:0000000000};{5:0.000};{6:0.000};{7};",
+                                intIndex++, // nummer csv_line
                                 xIntervall.Period.TotalSeconds, // interval length in seconds
-                                dblNewDate,
-                                dblNewDate + tsDummy1,
+                                dtRowStart,
+                                dtRowStart + tsPeriod,
                                 xIntervall.Pulses[i].Pulse,
-                                flt_TempPulsCteDeltaTimeSeconds / 60, // cps
-                                Dosisrate(flt_TempPulsCteDeltaTimeSeconds), // uSv/h
+                                dblPulsPerMin / 60, // cps
+                                Dosisrate(dblPulsPerMin), // uSv/h
                                 xIntervall.Pulses[i].Overflow ? "*" : string.Empty);
-                        lstFile.Add(strDummy2);
-                        dblNewDate += tsDummy1; // timestamp for each interval used here no vorgaenger termstamp for exporting data!      
+                        lstFile.Add(strRow);
+                        dtRowStart += tsPeriod; // timestamp for each interval used here no vorgaenger termstamp for exporting data!      
 
                     } // for i per intervall operation                      
 
                     // Work on last intervalpart...
                     if (xIntervall.PulseCount > 0) // kein puls im interval vorhanden?
                     {
-                        TimeSpan dblDummy2 = xIntervall.LastPeriod;
-                        if (dblDummy2.TotalSeconds > 0)
+                        TimeSpan tsLastPeriod = xIntervall.LastPeriod;
+                        if (tsLastPeriod.TotalSeconds > 0)
                         {
-                            double flt_dblDummy3 = xIntervall.Pulses[xIntervall.PulseCount - 1].Pulse; // letzte partintervalpuls
+                            double dblLastPulse = xIntervall.Pulses[xIntervall.PulseCount - 1].Pulse; // letzte partintervalpuls
 
                             // The rate of the last part uses its own length, which may be shorter
                             // than the period.
-                            flt_TempPulsCteDeltaTimeSeconds = flt_dblDummy3 / xIntervall.LastPeriod.TotalMinutes;
-                            string strDummy2 = string.Format("{0:0000};{1};{2:G};{3:G};{4:0000000000};{5:0.000};{6:0.000};{7};{8}",
-                                    Cte_Index++, // nummer csv_line
+                            dblPulsPerMin = dblLastPulse / xIntervall.LastPeriod.TotalMinutes;
+                            string strRow = string.Format("{0:0000};{1};{2:G};{3:G};{4:0000000000};{5:0.000};{6:0.000};{7};{8}",
+                                    intIndex++, // nummer csv_line
                                     xIntervall.LastPeriod.TotalSeconds, // interval length in seconds
-                                    dblNewDate,
-                                    dblNewDate + xIntervall.LastPeriod,
+                                    dtRowStart,
+                                    dtRowStart + xIntervall.LastPeriod,
                                     xIntervall.Pulses[xIntervall.PulseCount - 1].Pulse,
-                                    flt_TempPulsCteDeltaTimeSeconds / 60, // cps
-                                    Dosisrate(flt_TempPulsCteDeltaTimeSeconds), // uSv/h
+                                    dblPulsPerMin / 60, // cps
+                                    Dosisrate(dblPulsPerMin), // uSv/h
                                     xIntervall.Pulses[xIntervall.PulseCount - 1].Overflow ? "*" : string.Empty,
                                     xIntervall.Period != xIntervall.LastPeriod ? "+" : string.Empty);
-                            lstFile.Add(strDummy2);
-                            dblNewDate += xIntervall.LastPeriod;
+                            lstFile.Add(strRow);
+                            dtRowStart += xIntervall.LastPeriod;
                         } // if TotalSeconds > 0                        
                     } // if Conuntpulsw in intervall > 0 (ohne if consitruct zum testen des exports manchmal programmabbruch)            
                 } // foreach Interval            
