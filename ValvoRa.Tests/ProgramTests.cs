@@ -208,7 +208,7 @@ namespace ValvoRa.Tests
                     }));
                 }
             };
-            DialogAnswers.Call(frm, "linkLabel2_LinkClicked", null, null);
+            DialogAnswers.Call(frm, "lnkInfo_LinkClicked", null, null);
             Assert.True(intAssemblies > 0);
             string strFile = Directory.GetFiles(mstrOut, "SystemInfo*.txt").Single();
             Assert.Contains("   GammaData, Version=", File.ReadAllText(strFile));

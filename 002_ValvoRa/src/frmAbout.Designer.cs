@@ -53,7 +53,7 @@ namespace ValvoRa
             this.lnkWeb.TabIndex = 15;
             this.lnkWeb.TabStop = true;
             this.lnkWeb.Text = "VelsaVik im Web";
-            this.lnkWeb.LinkClicked += new System.Windows.Forms.LinkLabelLinkClickedEventHandler(this.linkLabel1_LinkClicked);
+            this.lnkWeb.LinkClicked += new System.Windows.Forms.LinkLabelLinkClickedEventHandler(this.lnkWeb_LinkClicked);
             // 
             // pictureBox1
             // 

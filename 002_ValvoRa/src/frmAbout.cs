@@ -65,7 +65,7 @@ namespace ValvoRa
             }
         }
 
-        private void linkLabel1_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
+        private void lnkWeb_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
         {
             try
             {

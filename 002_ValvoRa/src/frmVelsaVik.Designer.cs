@@ -291,7 +291,7 @@ namespace ValvoRa
       this.lnkInfo.TabIndex = 15;
       this.lnkInfo.TabStop = true;
       this.lnkInfo.Text = "Info";
-      this.lnkInfo.LinkClicked += new System.Windows.Forms.LinkLabelLinkClickedEventHandler(this.linkLabel2_LinkClicked);
+      this.lnkInfo.LinkClicked += new System.Windows.Forms.LinkLabelLinkClickedEventHandler(this.lnkInfo_LinkClicked);
       // 
       // cbAutoRead
       // 
@@ -353,8 +353,8 @@ namespace ValvoRa
       this.Name = "frmVelsaVik";
       this.ShowInTaskbar = false;
       this.Text = "VelsaVik";
-      this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.VelsaVik_FormClosing);
-      this.Resize += new System.EventHandler(this.Form1_Resize);
+      this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.frmVelsaVik_FormClosing);
+      this.Resize += new System.EventHandler(this.frmVelsaVik_Resize);
       this.contextMenuStrip1.ResumeLayout(false);
       this.statusStrip1.ResumeLayout(false);
       this.statusStrip1.PerformLayout();

@@ -197,11 +197,9 @@ namespace ValvoRa
               mintDataBits = 7;
               mParity = Parity.Even;
               mStopBits = StopBits.One;
-              mstrGSVersion = strVersion;
               mstrExitPCModeToken = "T";
               mblnAnswerExitPcMode = false;
               mHandshake = Handshake.None;
-              mStopBits = StopBits.One;
               break;
             default:
               throw new Exception(string.Format("Unbekannte Version: '{0}'", strVersion));
@@ -341,7 +339,7 @@ namespace ValvoRa
 
     private bool mblnDebug = true;
 
-    private bool mblRefresh;
+    private bool mblnRefresh;
 
     private bool mblnVer2Msg;
 
@@ -426,11 +424,11 @@ namespace ValvoRa
     /// </summary>
     private void Application_Idle(object sender, EventArgs e)
     {
-      if (!mblnReading && mblRefresh)
+      if (!mblnReading && mblnRefresh)
       {
         if (!serialPort1.IsOpen)
         {
-          mblRefresh = false;
+          mblnRefresh = false;
           Invoke(getGammaConnected);
         }
       }
@@ -695,7 +693,7 @@ namespace ValvoRa
 
         if (mintGSCount != intGSCount)
         {
-          mblRefresh = true;
+          mblnRefresh = true;
         }
       }
       catch (Exception ex)
@@ -880,7 +878,7 @@ namespace ValvoRa
       return ReturnValue.Ok;
     }
 
-    private void Form1_Resize(object sender, EventArgs e)
+    private void frmVelsaVik_Resize(object sender, EventArgs e)
     {
       if (FormWindowState.Minimized == WindowState)
       {
@@ -1899,7 +1897,7 @@ namespace ValvoRa
       about.ShowDialog();
     }
 
-    private void linkLabel2_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
+    private void lnkInfo_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
     {
       if (!btnClose.Enabled)
       {
@@ -2018,12 +2016,12 @@ namespace ValvoRa
     /// </summary>
     private void readResources()
     {
-      Assembly ci = GetType().Assembly;
+      Assembly assembly = GetType().Assembly;
       string strCulture = string.Empty;
 
       try
       {
-        var rm = new ResourceManager("ValvoRa.ValvoRa", ci);
+        var rm = new ResourceManager("ValvoRa.ValvoRa", assembly);
         mstrResourceNoGSConnected = rm.GetString("NoGSConnected");
         mstrResourceOneGSConnected = rm.GetString("OneGSConnected");
         mstrResourcenGSConnected = rm.GetString("nGSConnected");
@@ -2097,7 +2095,7 @@ namespace ValvoRa
     /// explicit exit the user may cancel or hide to the tray. After a read, 2 s are given for it to
     /// see the cleared flag before the WMI watcher stops.
     /// </summary>
-    private void VelsaVik_FormClosing(object sender, FormClosingEventArgs e)
+    private void frmVelsaVik_FormClosing(object sender, FormClosingEventArgs e)
     {
       try
       {
