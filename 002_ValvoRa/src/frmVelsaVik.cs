@@ -763,7 +763,7 @@ namespace ValvoRa
 
         string strInputLine = Dequeue();
 
-        string[] strRows = strInputLine.Split(' ');
+        string[] strParts = strInputLine.Split(' ');
         listBox1.Items.Add(strInputLine);
         listBox1.Refresh();
         if (GetVersion() == "2")
@@ -776,7 +776,7 @@ namespace ValvoRa
           // A version 3 header line gives the byte count as its fourth space-separated field, in
           // hexadecimal. "1A00" means 6656 bytes, and the index throws if the header has fewer
           // than four fields.
-          mintBytesToRead = Convert.ToInt32(strRows[3], 16);
+          mintBytesToRead = Convert.ToInt32(strParts[3], 16);
           mintBytesPerLine = 32;
         }
         else
