@@ -74,8 +74,12 @@ namespace ValvoRa.Tests
 
         private frmVelsaVik StartWith(string strCounter)
         {
-            frmVelsaVik frm = Start();
-            var cb = (ComboBox)DialogAnswers.Get(frm, "cbVelsaVik");
+            return Select(Start(), strCounter);
+        }
+
+        private static frmVelsaVik Select(frmVelsaVik frm, string strCounter)
+        {
+            ComboBox cb = Counters(frm);
             cb.SelectedIndex = cb.FindStringExact(strCounter);
             return frm;
         }
@@ -99,7 +103,7 @@ namespace ValvoRa.Tests
             Assert.True(objGamma.ReadingDone);
             Assert.Equal(new DateTime(2026, 12, 1, 8, 0, 0), objGamma.StartTime);
 
-            ((ComboBox)DialogAnswers.Get(frm, "cbVelsaVik")).SelectedIndex = ((ComboBox)DialogAnswers.Get(frm, "cbVelsaVik")).FindStringExact("COM4 HW-Version: 2");
+            Select(frm, "COM4 HW-Version: 2");
             DialogAnswers.Click(frm, "btnRead_Click");
             Assert.Equal("Version 5.2", List(frm)[0]);
             Assert.Equal(2 + 128, List(frm).Count);
@@ -112,7 +116,7 @@ namespace ValvoRa.Tests
             string[] astrProtocol = ProgramTests.Protocol();
             PlugInListener("COM5", intChar => intChar == 'v' ? astrProtocol[0] : intChar == 'b' ? string.Join("\r\n", astrProtocol.Skip(1)) : null);
             DialogAnswers.Click(frm, "btnSearchGS_Click");
-            ((ComboBox)DialogAnswers.Get(frm, "cbVelsaVik")).SelectedIndex = ((ComboBox)DialogAnswers.Get(frm, "cbVelsaVik")).FindStringExact("COM5 HW-Version: 3");
+            Select(frm, "COM5 HW-Version: 3");
             DialogAnswers.Click(frm, "btnRead_Click");
             Assert.Equal(astrProtocol, List(frm).Cast<string>());
             Assert.Empty(mAnswers.Messages);
@@ -267,8 +271,7 @@ namespace ValvoRa.Tests
             Assert.True(((Button)DialogAnswers.Get(frm, "btnClose")).Enabled);
 
             // A version 2 counter is switched into PC mode by hand, and left again at the end.
-            var cb = (ComboBox)DialogAnswers.Get(frm, "cbVelsaVik");
-            cb.SelectedIndex = cb.FindStringExact("COM6 HW-Version: 2");
+            Select(frm, "COM6 HW-Version: 2");
             DialogAnswers.Click(frm, "btnRead_Click");
             DialogAnswers.Click(frm, "btnClose_Click");
             Assert.Equal(new[] { "Der VelsaVik antwortet nicht.", "Bitte den PC-Modus am VelsaVik einschalten.", "Bitte den PC-Modus am VelsaVik wieder ausschalten." }, mAnswers.Messages);

@@ -149,6 +149,11 @@ namespace ValvoRa.Tests
             return ((ListBox)DialogAnswers.Get(frm, "listBox1")).Items;
         }
 
+        internal static ComboBox Counters(frmVelsaVik frm)
+        {
+            return (ComboBox)DialogAnswers.Get(frm, "cbVelsaVik");
+        }
+
         internal frmVelsaVik Start()
         {
             var frm = new frmVelsaVik(false, true);

@@ -18,11 +18,6 @@ namespace ValvoRa.Tests
             return new[] { "Version 6.10 012345 23", "VELSAVIK Protokoll" }.Concat(GammaDataTests.Lines(GammaDataTests.mstrRecordsV3, 32)).ToArray();
         }
 
-        private static ComboBox Counters(frmVelsaVik frm)
-        {
-            return (ComboBox)DialogAnswers.Get(frm, "cbVelsaVik");
-        }
-
         [Fact]
         public void StartsInTheTrayWithItsTexts()
         {
